@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
+using Random = UnityEngine.Random;
 
 /// <summary>
 /// Persistent counter, timer and level display; the first instance survives scene loads and later

@@ -1,4 +1,4 @@
-using ApplebeesRetrospective;
+using static ApplebeesRetrospective;
 using UnityEngine;
 
 /// <summary>
