@@ -56,7 +56,8 @@ namespace UnityEngine
             if (!initialized)
             {
                 initialized = true;
-                var methods = AppDomain.CurrentDomain.GetAssemblies().SelectMany(SafeTypes)
+                var methods = AppDomain.CurrentDomain.GetAssemblies()
+                    .Where(a => a.GetReferencedAssemblies().Any(r => r.Name == "UnityEngine")).SelectMany(SafeTypes)
                     .SelectMany(t => t.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
                     .Where(m => m.IsDefined(typeof(RuntimeInitializeOnLoadMethodAttribute), false));
                 foreach (MethodInfo m in methods) Guard(() => m.Invoke(null, null));
