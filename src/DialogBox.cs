@@ -84,7 +84,7 @@ public class DialogBox : MonoBehaviour
     /// </summary>
     void DialogHiddenHandler( object sender, EventArgs eventArgs)
     {
-        if ( showing && !hiding )
+        if ( !hiding )
         {
             StartHide();
         }

@@ -21,7 +21,7 @@ public class DialogController : MonoBehaviour
     }
 
     /// <summary>
-    /// Raises AllDialogHidden; each showing box not already hiding starts hiding.
+    /// Raises AllDialogHidden; each box not already hiding starts hiding.
     /// </summary>
     public void HideAllDialog()
     {

@@ -4,9 +4,6 @@ namespace UnityEngine
 {
     public abstract class Collider : Component
     {
-        static long nextSerial;
-        internal readonly long serial = ++nextSerial;
-
         public bool enabled { get; set; } = true;
         public bool isTrigger { get; set; }
 

@@ -143,8 +143,8 @@ namespace UnityEngine
         static readonly Vector3 defaultGravity = new Vector3(0f, -9.81f, 0f);
         public static Vector3 gravity { get; set; } = defaultGravity;
 
-        sealed class Contact { public bool trigger; }
-        static readonly Dictionary<(Collider, Collider), Contact> contacts = new Dictionary<(Collider, Collider), Contact>();
+        /// <summary>Pairs in contact since an earlier step, and whether the contact is a trigger one.</summary>
+        static readonly Dictionary<(Collider, Collider), bool> contacts = new Dictionary<(Collider, Collider), bool>();
 
         internal static void Clear()
         {
@@ -162,7 +162,6 @@ namespace UnityEngine
             List<Collider> live = new List<Collider>();
             foreach (Collider c in Object.FindObjectsOfType<Collider>())
                 if (IsLive(c)) live.Add(c);
-            live.Sort((a, b) => a.serial.CompareTo(b.serial));
             Bounds[] boxes = new Bounds[live.Count];
             Rigidbody[] bodies = new Rigidbody[live.Count];
             for (int i = 0; i < live.Count; i++) { boxes[i] = live[i].bounds; bodies[i] = live[i].attachedRigidbody; }
@@ -182,32 +181,35 @@ namespace UnityEngine
                     touching.Add(((live[i], live[j]), trigger));
                 }
 
-            // Ended contacts first: trigger pairs get OnTriggerExit.
-            var now = new HashSet<(Collider, Collider)>();
-            foreach (var t in touching) now.Add(t.key);
+            // A pair found in the opposite order to the kept contact is taken in the kept order.
+            for (int i = 0; i < touching.Count; i++)
+            {
+                var (a, b) = touching[i].key;
+                if (!contacts.ContainsKey((a, b)) && contacts.ContainsKey((b, a))) touching[i] = ((b, a), touching[i].trigger);
+            }
+
+            // Ended contacts first (also a trigger that became a collision or back): trigger pairs get OnTriggerExit.
+            var now = new Dictionary<(Collider, Collider), bool>();
+            foreach (var t in touching) now[t.key] = t.trigger;
             var ended = new List<(Collider, Collider)>();
             foreach (var kv in contacts)
-            {
-                bool stillSame = now.Contains(kv.Key);
-                if (stillSame) foreach (var t in touching) if (t.key.Equals(kv.Key) && t.trigger != kv.Value.trigger) stillSame = false;
-                if (!stillSame) ended.Add(kv.Key);
-            }
+                if (!now.TryGetValue(kv.Key, out bool trigger) || trigger != kv.Value) ended.Add(kv.Key);
             foreach (var key in ended)
             {
-                Contact c = contacts[key];
+                bool wasTrigger = contacts[key];
                 contacts.Remove(key);
-                if (c.trigger) { Tell(key.Item1, "OnTriggerExit", key.Item2); Tell(key.Item2, "OnTriggerExit", key.Item1); }
+                if (wasTrigger) { Tell(key.Item1, "OnTriggerExit", key.Item2); Tell(key.Item2, "OnTriggerExit", key.Item1); }
             }
 
             foreach (var t in touching)
             {
-                (Collider a, Collider b) = t.key;
+                var (a, b) = t.key;
                 if (contacts.ContainsKey(t.key))
                 {
                     if (t.trigger) { Tell(a, "OnTriggerStay", b); Tell(b, "OnTriggerStay", a); }
                     continue;
                 }
-                contacts[t.key] = new Contact { trigger = t.trigger };
+                contacts[t.key] = t.trigger;
                 if (t.trigger) { Tell(a, "OnTriggerEnter", b); Tell(b, "OnTriggerEnter", a); }
                 else { Tell(a, "OnCollisionEnter", new Collision(b)); Tell(b, "OnCollisionEnter", new Collision(a)); }
             }
