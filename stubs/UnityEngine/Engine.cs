@@ -66,6 +66,13 @@ namespace UnityEngine
             int index = sceneOrder.IndexOf(name);
             foreach (MonoBehaviour mb in behaviours.ToArray())
                 if (mb.gameObject.activeInHierarchy) Call(mb, "OnLevelWasLoaded", index);
+            DestroyDue();
+        }
+
+        static void DestroyDue()
+        {
+            foreach (var d in pendingDestroys.ToArray())
+                if (d.Value <= time + 1e-5f) { pendingDestroys.Remove(d); DestroyNow(d.Key); }
         }
 
         static IEnumerable<Type> SafeTypes(Assembly a)
@@ -103,8 +110,7 @@ namespace UnityEngine
             GUI.BeginFrame();
             Each("OnGUI");
             Input.EndFrame();
-            foreach (var d in pendingDestroys.ToArray())
-                if (d.Value <= time + 1e-5f) { pendingDestroys.Remove(d); DestroyNow(d.Key); }
+            DestroyDue();
             if (pendingLoad != null)
             {
                 string name = pendingLoad;
