@@ -75,11 +75,11 @@ public class DarkBubsy : MonoBehaviour {
 		gameObject.SetActive(false);
 	}
 
-	public void OnCollisionEnter(Collider other){
+	public void OnCollisionEnter(Collision collision){
 		if (m_dieing) {
 			return;
 		}
-		if (other.name == "BoomSword") {
+		if (collision.collider.name == "BoomSword") {
 			StartCoroutine(Die(0));
 		}
 	}

@@ -74,15 +74,16 @@ public class FightTests
         Sim.Until(() => Object.FindObjectOfType<DarkBubsy>());
         var first = Object.FindObjectOfType<DarkBubsy>().transform;
         Assert.Equal(new Vector3(0, .5f, 20), first.position);
-        Engine.RunSeconds(2.1f); b.enabled = false;
+        Engine.RunSeconds(3.1f); b.enabled = false;
         var ds = Object.FindObjectsOfType<DarkBubsy>();
-        Assert.Equal(3, ds.Length); Assert.InRange(first.position.z, 15, 17);
+        Assert.Equal(4, ds.Length); Assert.InRange(first.position.z, 13, 15);
         int i = 0;
-        foreach (var n in new[] { "BoomVolume", "BoomVolumeGun", "BoomSword" })
+        foreach (var n in new[] { "BoomVolume", "BoomVolumeGun", "BoomSword", "BoomSword" })
         {
             var d = ds[i++]; w.rpg.dontShoot = false;
-            var v = World.Volume<BoomVolume>(n, d.transform.position).gameObject;
+            var v = World.Volume<BoomVolume>(n, d.transform.position, i < 4).gameObject;
             if (i == 1) { v.name = "v"; v = Object.Instantiate(v); v.name = "BoomVolume(Clone)"; }
+            if (i == 4) v.AddComponent<Rigidbody>().useGravity = false;
             Engine.RunSeconds(.05f); v.SetActive(false);
             Assert.True(w.rpg.dontShoot && d.source.isPlaying && d.transform.localScale.x > 1);
         }
