@@ -56,7 +56,8 @@ public class CounterAndDialogTests
         Engine.RunSeconds(0.5f);
         Assert.True(pickup.transform.eulerAngles.y > 20);
         Assert.Equal("0/3", count.text);
-        World.MoveTo(player, pickup.transform.position);
+        player.useGravity = true;
+        World.MoveTo(player, pickup.transform.position + Vector3.up * 2, 1f);
         Assert.False(pickup.gameObject.activeSelf);
         Assert.NotNull(GameObject.Find("One shot audio"));
         Assert.Equal("1/3", count.text);
