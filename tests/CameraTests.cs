@@ -56,7 +56,7 @@ public class CameraTests
         Engine.RunSeconds(19.8f); Assert.Equal(Vector3.zero, p.velocity);
         Engine.RunSeconds(.2f); Assert.True(p.velocity.x > 1);
         bool on = false, off = false;
-        Sim.Until(() => { off |= on && !f.enabled; on |= f.enabled; return Application.loadedLevelName == "credits"; });
+        World.Until(() => { off |= on && !f.enabled; on |= f.enabled; return Application.loadedLevelName == "credits"; });
         Assert.True(on && off && Application.loadedLevelName == "credits");
     }
 }

@@ -2,12 +2,6 @@ using System.Collections;
 using UnityEngine;
 using Xunit;
 
-static class Sim
-{
-    public static void Until(System.Func<bool> done) { for (int i = 0; i < 3000 && !done(); i++) Engine.RunFrame(); }
-    public static AudioClip Clip => AudioClip.Create("c", 1);
-}
-
 public class FightTests
 {
     static Transform Arm(string n) { var a = World.Obj(n); World.Obj("c", default, World.Obj("c", default, World.Obj("c", default, a))); return a; }
@@ -16,7 +10,7 @@ public class FightTests
     {
         var d = World.Add<DarkBubsy>("dark"); var g = d.gameObject;
         g.SetActive(false); d.speed = speed; g.AddComponent<Rigidbody>().isKinematic = true; g.AddComponent<SphereCollider>();
-        (d.source = g.AddComponent<AudioSource>()).clip = Sim.Clip;
+        (d.source = g.AddComponent<AudioSource>()).clip = World.Clip;
         World.Add<MeshRenderer>("r", default, World.Add<Animation>("m", default, d.transform).transform);
         var b = World.Add<DarkBubsyBarn>("barn");
         b.darkBubsyPrefab = g; b.spawnLocations = new[] { World.Obj("sp") }; b.enemy = World.Obj("enemy"); b.spawnTime = every;
@@ -39,7 +33,7 @@ public class FightTests
             ts.cam01 = World.Add<Camera>("c1"); ts.regularBubsy = ts.stoneBubsy = ts.adultBubsyFlyIn = World.Obj("x");
             b = Barn(1000, 0); u = World.Add<UziGun>("uzi"); r = World.Add<RPGGun>("rpg"); k = World.Add<KatanaGun>("kat");
             u.gameObject.AddComponent<AudioSource>(); r.gameObject.AddComponent<AudioSource>();
-            u.shotSounds = new[] { Sim.Clip }; r.launchSound = r.explosionSound = k.swing = Sim.Clip;
+            u.shotSounds = new[] { World.Clip }; r.launchSound = r.explosionSound = k.swing = World.Clip;
             u.rightArm = r.rightArm = Arm("ra"); k.leftArm = Arm("la"); u.renderers = r.renderers = new MeshRenderer[0];
             r.rocket = World.Obj("rocket"); (r.explosion = new GameObject("Boom")).SetActive(false);
             r.particles = r.gameObject.AddComponent<ParticleSystem>(); k.overrideFire = true;
@@ -49,9 +43,9 @@ public class FightTests
         Assert.True(shots.Count == 0 && k.leftArm.localRotation == Quaternion.identity);
         var sp = b.spawnLocations[0]; sp.position = u.transform.position + u.transform.forward * 5 + Vector3.down * .5f;
         b.spawnTime = .1f; u.overrideFire = true;
-        Sim.Until(() => !r.dontShoot);
+        World.Until(() => !r.dontShoot);
         Assert.True(Time.time > 2 && u.dontShoot && shots.Count > 4);
-        Sim.Until(() => GameObject.Find("Boom(Clone)"));
+        World.Until(() => GameObject.Find("Boom(Clone)"));
         var at = GameObject.Find("Boom(Clone)").transform.position;
         Assert.True(at == sp.position + Vector3.up * .5f && at == r.rocket.position && r.dontShoot && !u.dontShoot && Quaternion.Angle(k.leftArm.localRotation, Quaternion.identity) > 10);
     }
@@ -71,7 +65,7 @@ public class FightTests
     {
         DarkBubsyBarn b = null; WeaponManager w = null;
         World.Load(() => { b = Barn(1); b.spawnLocations[0].position = Vector3.forward * 20; w = Weap(); });
-        Sim.Until(() => Object.FindObjectOfType<DarkBubsy>());
+        World.Until(() => Object.FindObjectOfType<DarkBubsy>());
         var first = Object.FindObjectOfType<DarkBubsy>().transform;
         Assert.Equal(new Vector3(0, .5f, 20), first.position);
         Engine.RunSeconds(3.1f); b.enabled = false;

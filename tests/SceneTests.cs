@@ -11,12 +11,6 @@ public class SceneTests : IDisposable
 {
     static Vector3 Z(float z) => new Vector3(0, 0, z);
 
-    static void Until(Func<bool> done)
-    {
-        for (int i = 0; i < 9000 && !done(); i++) RunFrame();
-        Assert.True(done());
-    }
-
     static FunFactTrigger Fact(string title, float z)
     {
         var f = Volume<FunFactTrigger>("fact" + z, Z(z));

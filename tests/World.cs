@@ -83,6 +83,15 @@ static class World
         return controller;
     }
 
+    /// <summary>Runs frames until done holds (at most 9000), and asserts that it does.</summary>
+    public static void Until(Func<bool> done)
+    {
+        for (int i = 0; i < 9000 && !done(); i++) Engine.RunFrame();
+        Assert.True(done());
+    }
+
+    public static AudioClip Clip => AudioClip.Create("c", 1);
+
     /// <summary>Moves the player to a point and runs frames so that the physics step sees it there.</summary>
     public static void MoveTo(Component player, Vector3 position, float seconds = 0.1f)
     {

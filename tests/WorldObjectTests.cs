@@ -5,7 +5,7 @@ using assets.bubscripts;
 public class WorldObjectTests
 {
     public class Probe : MonoBehaviour { public int fan, shown; void IsHittingFan() => fan++; void ShowPlayer() => shown++; }
-    static AudioSource Src(Component c) { var s = c.gameObject.AddComponent<AudioSource>(); s.clip = Sim.Clip; s.loop = true; return s; }
+    static AudioSource Src(Component c) { var s = c.gameObject.AddComponent<AudioSource>(); s.clip = World.Clip; s.loop = true; return s; }
     static bool At(string scene) => Application.loadedLevelName == scene;
 
     [Fact]
@@ -88,9 +88,9 @@ public class WorldObjectTests
             p = World.Player(position: Vector3.back * 30);
         });
         Transform t = h.transform; p.transform.position = Vector3.zero;
-        Sim.Until(() => t.position.z != 0);
+        World.Until(() => t.position.z != 0);
         Assert.True(t.position.z == -.5f && !h.hiddenSkull.enabled);
-        Sim.Until(() => h.hiddenSkull.enabled);
+        World.Until(() => h.hiddenSkull.enabled);
         Assert.True(t.position.z == -1.5f && !h.GetComponent<Renderer>().enabled && h.GetComponent<AudioSource>().isPlaying);
         Engine.RunSeconds(2.5f);
         p.name = "ghost"; World.MoveTo(p, t.position, 1.8f); Assert.True(At("test"));
@@ -151,7 +151,7 @@ public class WorldObjectTests
         CrateEffect c = null; GameObject drop = null, held = null;
         World.Load(() => {
             c = World.Add<CrateEffect>("crate"); c.ParticleSystem = c.gameObject.AddComponent<ParticleSystem>(); c.Animation = c.gameObject.AddComponent<Animation>();
-            c.OpenSound = c.WeaponGetSound = Sim.Clip; c.WeaponDelay = .5f; c.WeaponRoot = (drop = new GameObject("drop")).transform;
+            c.OpenSound = c.WeaponGetSound = World.Clip; c.WeaponDelay = .5f; c.WeaponRoot = (drop = new GameObject("drop")).transform;
             c.WeaponRootsOnBubsy = new[] { (held = World.Obj("held", default, World.Player(position: Vector3.right * 5).transform).gameObject).transform };
             drop.SetActive(false); held.SetActive(false);
         });
