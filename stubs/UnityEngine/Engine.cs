@@ -129,7 +129,7 @@ namespace UnityEngine
         }
 
         /// <summary>Clears the whole world, as a new start of the program: objects, scenes, time, input, physics,
-        /// GUI and the cached prefs; the next load runs the [RuntimeInitializeOnLoadMethod] methods again.</summary>
+        /// GUI, screen and render settings and the cached prefs; the next load runs the [RuntimeInitializeOnLoadMethod] methods again.</summary>
         public static void Clear()
         {
             foreach (GameObject go in objects) { go.destroyed = true; foreach (Component c in go.components) c.destroyed = true; }
@@ -137,7 +137,8 @@ namespace UnityEngine
             scenes.Clear(); sceneOrder.Clear(); Exceptions.Clear();
             pendingLoad = null; pendingOperation = null; initialized = false; QuitCalled = false;
             time = fixedTime = 0f; deltaTime = FrameStep; frameCount = 0; activeScene = string.Empty;
-            Physics.Clear(); Input.Clear(); GUI.Clear(); PlayerPrefs.Unload();
+            Physics.Clear(); Input.Clear(); GUI.Clear(); PlayerPrefs.Unload(); Screen.Reset(); RenderSettings.Reset();
+            Application.runInBackground = false;
         }
 
         static bool Running(MonoBehaviour mb) { return !mb.destroyed && mb.enabled && mb.gameObject.activeInHierarchy; }

@@ -11,48 +11,35 @@ namespace UnityEngine.Events
 
     public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
 
+    /// <summary>The listeners of an event, in the order added.</summary>
     [Serializable]
-    public class UnityEvent
+    public abstract class UnityEventBase<TAction> where TAction : Delegate
     {
-        // Listeners in the order added; Invoke runs over a copy, so a listener may add or remove listeners.
-        internal readonly List<Delegate> listeners = new List<Delegate>();
+        internal readonly List<TAction> listeners = new List<TAction>();
 
-        public UnityEvent() { }
+        public void AddListener(TAction call) { if (call != null) listeners.Add(call); }
 
-        public void AddListener(UnityAction call) { if (call != null) listeners.Add(call); }
+        public void RemoveListener(TAction call) { listeners.RemoveAll(l => l.Equals(call)); }
 
-        public void RemoveListener(UnityAction call) { listeners.RemoveAll(l => l.Equals(call)); }
-
-        public void Invoke() { foreach (Delegate d in listeners.ToArray()) ((UnityAction)d)(); }
+        /// <summary>A copy, so that a listener may add or remove listeners while the event runs.</summary>
+        protected TAction[] Listeners { get { return listeners.ToArray(); } }
     }
 
     [Serializable]
-    public class UnityEvent<T0>
+    public class UnityEvent : UnityEventBase<UnityAction>
     {
-        // Listeners in the order added; Invoke runs over a copy, so a listener may add or remove listeners.
-        internal readonly List<Delegate> listeners = new List<Delegate>();
-
-        public UnityEvent() { }
-
-        public void AddListener(UnityAction<T0> call) { if (call != null) listeners.Add(call); }
-
-        public void RemoveListener(UnityAction<T0> call) { listeners.RemoveAll(l => l.Equals(call)); }
-
-        public void Invoke(T0 arg0) { foreach (Delegate d in listeners.ToArray()) ((UnityAction<T0>)d)(arg0); }
+        public void Invoke() { foreach (UnityAction call in Listeners) call(); }
     }
 
     [Serializable]
-    public class UnityEvent<T0, T1, T2>
+    public class UnityEvent<T0> : UnityEventBase<UnityAction<T0>>
     {
-        // Listeners in the order added; Invoke runs over a copy, so a listener may add or remove listeners.
-        internal readonly List<Delegate> listeners = new List<Delegate>();
+        public void Invoke(T0 arg0) { foreach (UnityAction<T0> call in Listeners) call(arg0); }
+    }
 
-        public UnityEvent() { }
-
-        public void AddListener(UnityAction<T0, T1, T2> call) { if (call != null) listeners.Add(call); }
-
-        public void RemoveListener(UnityAction<T0, T1, T2> call) { listeners.RemoveAll(l => l.Equals(call)); }
-
-        public void Invoke(T0 arg0, T1 arg1, T2 arg2) { foreach (Delegate d in listeners.ToArray()) ((UnityAction<T0, T1, T2>)d)(arg0, arg1, arg2); }
+    [Serializable]
+    public class UnityEvent<T0, T1, T2> : UnityEventBase<UnityAction<T0, T1, T2>>
+    {
+        public void Invoke(T0 arg0, T1 arg1, T2 arg2) { foreach (UnityAction<T0, T1, T2> call in Listeners) call(arg0, arg1, arg2); }
     }
 }

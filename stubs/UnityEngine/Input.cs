@@ -112,15 +112,12 @@ namespace UnityEngine
             dragFrom = dragTo = null;
         }
 
-        /// <summary>Called by Engine.Clear: no input at all, and the screen and render settings as at start.</summary>
+        /// <summary>Called by Engine.Clear: no input at all.</summary>
         internal static void Clear()
         {
             EndFrame();
             axes.Clear();
             mouse = Vector3.zero;
-            Screen.Reset();
-            RenderSettings.Reset();
-            Application.runInBackground = false;
         }
     }
 }
