@@ -9,7 +9,8 @@ public class Coconut : MonoBehaviour
     
     public void Awake()
     {
-        swayControl = new SwayControl();
+        if (swayControl == null)
+            swayControl = new SwayControl();
     }
 
     public void ApplyWeather(WeatherType weather)

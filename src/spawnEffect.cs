@@ -26,7 +26,7 @@ public class SpawnEffect : MonoBehaviour
         ex.Rotate(0f, spinMult, 0f);
         if (spinMult > 0f)
         {
-            spinMult -= 20f * Time.deltaTime;
+            spinMult = Mathf.Max(spinMult - 20f * Time.deltaTime, 0f);
         }
 
         if (maxTime < 0)

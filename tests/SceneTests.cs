@@ -78,6 +78,9 @@ public class SceneTests : IDisposable
         Quaternion q = ex.rotation;
         RunSeconds(2f);
         Assert.True(Quaternion.Angle(q, ex.rotation) > 1f);
+        q = ex.rotation;
+        RunSeconds(0.1f);
+        Assert.Equal(q, ex.rotation);
         Assert.InRange(ex.localScale.x, 1f, 1.1f);
         RunSeconds(0.25f);
         Assert.InRange(ex.localScale.x, 0.01f, 0.5f);

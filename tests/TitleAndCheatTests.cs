@@ -129,13 +129,9 @@ public class TitleAndCheatTests
         Run(set, "VarShare", "currentMode", "Cyberworld");
         Run(set, "TitleAndCheatTests, Tests", "Speed", "2.5");
         Assert.Equal((false, 3, "wave", BubsyMode.Cyberworld, 2.5f), (VarShare.gunMode, VarShare.multiBubs, VarShare.animName, VarShare.currentMode, Speed));
-        var log = new StringWriter();
-        TextWriter err = Console.Error;
-        Console.SetError(log);
-        try { Run(CodeEngine.ActionType.None, "VarShare", "multiBubs", "9"); }
-        finally { Console.SetError(err); }
+        string log = World.Errors(() => Run(CodeEngine.ActionType.None, "VarShare", "multiBubs", "9"));
         Assert.Equal(3, VarShare.multiBubs);
-        Assert.Contains("None", log.ToString());
+        Assert.Contains("None", log);
     }
 
     [Fact]
@@ -143,17 +139,17 @@ public class TitleAndCheatTests
     {
         PalmTree tree = null;
         SwayWindZone zone = null;
+        List<List<Coconut.SwayControl>> sways = null;
         Table(new Dictionary<string, List<CodeEngine.CodeAction>>());
         World.Load(() =>
         {
+            // Swayed in the tree's Awake, before its coconuts wake.
             tree = Tree(new[] { "AB" }, new[] { "C", "\u00ff\0" });
+            tree.SwayOnAwake = true;
+            tree.TreeSwayed.AddListener(s => sways = s);
             zone = World.Add<SwayWindZone>("wind");
             zone.SwayEvent = new SwayWindZone.SwayMessageEvent();
         });
-        List<List<Coconut.SwayControl>> heard = null;
-        tree.TreeSwayed.AddListener(s => heard = s);
-        var sways = tree.StartSway();
-        Assert.Same(sways, heard);
         string Text(Coconut.SwayControl s) => new string(s.swayTypes.Select(t => (char)t).ToArray());
         Assert.Equal(new[] { "AB", "C|\u00ff\0" }, sways.Select(b => string.Join("|", b.Select(Text))));
         tree.CurrentWeather = Coconut.WeatherType.Breeze | Coconut.WeatherType.Hail;

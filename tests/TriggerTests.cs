@@ -115,11 +115,13 @@ public class TriggerTests
     {
         Rigidbody p = null;
         SpawnPoint s = null;
-        MeshRenderer hazard = null;
+        MeshRenderer hazard = null, look = null;
         Load(() =>
         {
             MainCamera(Z(-10));
             p = Player();
+            p.gameObject.AddComponent<PlayerVisibility>();
+            look = Obj("look", default, p.transform).gameObject.AddComponent<MeshRenderer>();
             var ui = Add<CollectionUI>("UI");
             (ui.collectables, ui.deathPrefab, ui.spawnPrefab) = (new CollectionUI.ItemInfo[0], Obj("Death", Z(-50)).gameObject, Obj("Spawned", Z(-50)).gameObject);
             s = Volume<SpawnPoint>("checkpoint", Z(5));
@@ -128,13 +130,20 @@ public class TriggerTests
         MoveTo(p, Z(5));
         Assert.False(hazard.enabled);
         Assert.Same(s, SpawnPoint.currentSpawn);
-        MoveTo(p, Z(10));
-        Assert.Equal(Z(10), GameObject.Find("Death(Clone)").transform.position);
-        RunSeconds(1.45f);
-        Assert.Equal(Z(5), p.transform.position);
-        Assert.Null(GameObject.Find("Spawned(Clone)"));
-        RunSeconds(0.3f);
-        Assert.Equal(new Vector3(0, 1, 5), GameObject.Find("Spawned(Clone)").transform.position);
+        string errors = Errors(() =>
+        {
+            MoveTo(p, Z(10));
+            Assert.Equal(Z(10), GameObject.Find("Death(Clone)").transform.position);
+            RunSeconds(1.45f);
+            Assert.Equal(Z(5), p.transform.position);
+            Assert.Null(GameObject.Find("Spawned(Clone)"));
+            RunSeconds(0.3f);
+            Assert.Equal(new Vector3(0, 1, 5), GameObject.Find("Spawned(Clone)").transform.position);
+            Assert.False(look.enabled);
+            RunSeconds(1.5f);
+        });
+        Assert.True(look.enabled);
+        Assert.DoesNotContain("no receiver", errors);
         Assert.False(QuitCalled);
         VarShare.roguelikeMode = true;
         MoveTo(p, Z(10), 1.6f);

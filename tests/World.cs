@@ -90,6 +90,17 @@ static class World
         Assert.True(done());
     }
 
+    /// <summary>What the action writes to standard error, where the engine's errors go.</summary>
+    public static string Errors(Action action)
+    {
+        TextWriter err = Console.Error;
+        var log = new StringWriter();
+        Console.SetError(log);
+        try { action(); }
+        finally { Console.SetError(err); }
+        return log.ToString();
+    }
+
     public static AudioClip Clip => AudioClip.Create("c", 1);
 
     /// <summary>Moves the player to a point and runs frames so that the physics step sees it there.</summary>

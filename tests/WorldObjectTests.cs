@@ -4,17 +4,18 @@ using assets.bubscripts;
 
 public class WorldObjectTests
 {
-    public class Probe : MonoBehaviour { public int fan, shown; void IsHittingFan() => fan++; void ShowPlayer() => shown++; }
+    public class Probe : MonoBehaviour { public int fan; void IsHittingFan() => fan++; }
     static AudioSource Src(Component c) { var s = c.gameObject.AddComponent<AudioSource>(); s.clip = World.Clip; s.loop = true; return s; }
     static bool At(string scene) => Application.loadedLevelName == scene;
 
     [Fact]
     public void BreakOnGroundBreaksOnTheBreakerRevealsBubsThenSwitchesCameras()
     {
-        BreakOnGround b = null; Probe bubs = null, cam2 = null; CoffCam cam1 = null; Transform piece = null; AudioSource music = null;
+        BreakOnGround b = null; PlayerVisibility bubs = null; Probe cam2 = null; MeshRenderer look = null; CoffCam cam1 = null; Transform piece = null; AudioSource music = null;
         World.Load(() => {
             music = Src(World.MainCamera()); World.Dialogs();
-            cam1 = World.Add<CoffCam>("cam1"); (cam2 = World.Add<Probe>("cam2")).enabled = false; bubs = World.Add<Probe>("bubs");
+            cam1 = World.Add<CoffCam>("cam1"); (cam2 = World.Add<Probe>("cam2")).enabled = false; bubs = World.Add<PlayerVisibility>("bubs");
+            (look = bubs.gameObject.AddComponent<MeshRenderer>()).enabled = false;
             b = World.Add<BreakOnGround>("crate"); Src(b); b.gameObject.AddComponent<Rigidbody>().useGravity = false; b.gameObject.AddComponent<BoxCollider>();
             piece = World.Obj("piece", default, b.transform);
             b.breakerName = "Ground"; b.destroyTimer = 1.5f; b.cam1 = cam1; b.cam2 = cam2; b.bubs = bubs;
@@ -22,7 +23,7 @@ public class WorldObjectTests
         });
         World.MoveTo(b, Vector3.right * 5); Assert.Same(b.transform, piece.parent);
         World.MoveTo(b, Vector3.right * 10);
-        Assert.True(piece.parent == null && piece.GetComponent<Rigidbody>() && bubs.shown == 1 && cam1.enabled && cam1.target == bubs.transform && bubs.transform.position == Vector3.right * 10);
+        Assert.True(piece.parent == null && piece.GetComponent<Rigidbody>() && look.enabled && cam1.enabled && cam1.target == bubs.transform && bubs.transform.position == Vector3.right * 10);
         Engine.RunSeconds(1);
         var box = Object.FindObjectOfType<DialogBox>(); Assert.True(!cam1.enabled && cam2.enabled && music.isPlaying && box.target == bubs.transform);
         Assert.Equal("What a wild ride. Im finally an adult", box.wantedText);

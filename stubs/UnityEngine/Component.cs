@@ -15,6 +15,8 @@ namespace UnityEngine
 
         public T GetComponentInChildren<T>() where T : class { return gameObject.GetComponentInChildren<T>(); }
 
+        public T[] GetComponentsInChildren<T>() where T : class { return gameObject.GetComponentsInChildren<T>(); }
+
         public bool CompareTag(string tag) { return gameObject.CompareTag(tag); }
 
         public void SendMessage(string methodName) { gameObject.SendMessage(methodName); }

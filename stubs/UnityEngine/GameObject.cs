@@ -73,6 +73,13 @@ namespace UnityEngine
             return found;
         }
 
+        /// <summary>The components of that type on this object and its active children, this object's first.</summary>
+        public T[] GetComponentsInChildren<T>() where T : class
+        {
+            if (!activeInHierarchy) return new T[0];
+            return components.OfType<T>().Concat(transform.children.SelectMany(c => c.gameObject.GetComponentsInChildren<T>())).ToArray();
+        }
+
         public bool CompareTag(string tag) { return this.tag == tag; }
 
         public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
