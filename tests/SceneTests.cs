@@ -194,6 +194,7 @@ public class SceneTests : IDisposable
         ToStoneCutscene c = null;
         Camera m = null;
         CamCam cc = null;
+        Rigidbody gib = null;
         Load(() =>
         {
             Dialogs();
@@ -207,7 +208,7 @@ public class SceneTests : IDisposable
                 o.gameObject.SetActive(t != typeof(GameObject));
                 object v = t == typeof(Transform) ? o : t == typeof(GameObject) ? o.gameObject : t == typeof(AudioClip) ? AudioClip.Create(f.Name, 1)
                     : t == typeof(AudioSource) ? o.gameObject.AddComponent<AudioSource>() : null;
-                if (v is AudioSource a) a.clip = AudioClip.Create(f.Name, f.Name == "boysAreBack" ? 26 : 1);
+                if (v is AudioSource a) (a.clip, a.playOnAwake) = (AudioClip.Create(f.Name, f.Name == "boysAreBack" ? 26 : 1), false);
                 if (v != null) f.SetValue(c, v);
             }
             (cc = Add<CamCam>("rig")).target = c.gameplayBubsy;
@@ -215,8 +216,9 @@ public class SceneTests : IDisposable
             c.cam01.fieldOfView = 40;
             c.cam03.position = new Vector3(3, 2, -6);
             c.cam03.rotation = Quaternion.Euler(10, 20, 0);
-            var g = Add<BoxCollider>("gib").gameObject.AddComponent<Rigidbody>();
-            (g.useGravity, c.stonesR, c.stones) = (false, new[] { g }, new[] { Obj("stone").gameObject });
+            gib = Add<BoxCollider>("gib").gameObject.AddComponent<Rigidbody>();
+            Add<BoxCollider>("floor", Vector3.down * 2).size = new Vector3(50, 1, 50);
+            (c.stonesR, c.stones) = (new[] { gib }, new[] { Obj("stone").gameObject });
             (c.fadeToWhite, c.fadeToBlack, c.mirrorBubsyTalkPoints) = (Add<MeshRenderer>("white"), Add<MeshRenderer>("black"), new[] { c.cam07 });
             Add<Rigidbody>("shard", default, c.shatteredGlass).useGravity = false;
             Transform arm = Obj("arm");
@@ -244,6 +246,9 @@ public class SceneTests : IDisposable
         Assert.True(Quaternion.Angle(c.cam03.rotation, m.transform.rotation) < 0.1f);
         Until(() => c.boysAreBack.isPlaying);
         float t0 = Time.time;
+        Assert.Equal(-1, gib.transform.position.y, 2);
+        RunSeconds(6);
+        Assert.True(Quaternion.Angle(Quaternion.LookRotation(gib.transform.position - m.transform.position), m.transform.rotation) < 5);
         Until(() => c.darkbubsy.activeSelf);
         Assert.InRange(Time.time - t0, 24f, 24.2f);
         Assert.True(c.uzi.GetComponent<UziGun>().overrideFire && c.zkatana2.overrideFire && c.makeBubsyControl.activeSelf);

@@ -98,15 +98,18 @@ public class TriggerTests
     }
 
     [Fact]
-    public void SceneSwitchTriggerLoadsItsSceneWhenThePlayerEnters()
+    public void SceneSwitchTriggerLoadsItsSceneWhenThePlayerEntersAndAMisspeltSceneKeepsTheCurrentOne()
     {
         Rigidbody p = null;
         Load(() =>
         {
             p = Player();
-            Volume<SceneSwitchTrigger>("door", Z(5)).sceneName = "Level2Grave";
+            Volume<SceneSwitchTrigger>("typo", Z(5)).sceneName = "Level2Grav";
+            Volume<SceneSwitchTrigger>("door", Z(10)).sceneName = "Level2Grave";
         });
-        MoveTo(p, Z(5));
+        Assert.Contains("'Level2Grav'", Errors(() => MoveTo(p, Z(5))));
+        Assert.True(p && Application.loadedLevelName == "test");
+        MoveTo(p, Z(10));
         Assert.Equal("Level2Grave", Application.loadedLevelName);
     }
 

@@ -18,7 +18,8 @@ static class World
         Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS", prefs);
     }
 
-    /// <summary>A new start: clears the world and VarShare, registers the scene and loads it.</summary>
+    /// <summary>A new start: clears the world and VarShare, registers the scene, and the game's other scenes as empty
+    /// ones, and loads it.</summary>
     public static void Load(Action build, string name = "test")
     {
         Engine.Clear();
@@ -26,6 +27,8 @@ static class World
         VarShare.gunMode = VarShare.isoBubsy = VarShare.weightyPickups = VarShare.timerMode = false;
         VarShare.ghostDadMode = VarShare.funFacts = VarShare.roguelikeMode = false;
         VarShare.multiBubs = 0;
+        foreach (string scene in new[] { "bubsyland", "Level2Grave", "bees", "credits", "TextCard_Ending" })
+            Engine.RegisterScene(scene, () => { });
         Engine.RegisterScene(name, build);
         Engine.LoadScene(name);
     }

@@ -5,7 +5,7 @@ using assets.bubscripts;
 public class WorldObjectTests
 {
     public class Probe : MonoBehaviour { public int fan; void IsHittingFan() => fan++; }
-    static AudioSource Src(Component c) { var s = c.gameObject.AddComponent<AudioSource>(); s.clip = World.Clip; s.loop = true; return s; }
+    static AudioSource Src(Component c) { var s = c.gameObject.AddComponent<AudioSource>(); s.clip = World.Clip; s.loop = true; s.playOnAwake = false; return s; }
     static bool At(string scene) => Application.loadedLevelName == scene;
 
     [Fact]
@@ -19,7 +19,7 @@ public class WorldObjectTests
             b = World.Add<BreakOnGround>("crate"); Src(b); b.gameObject.AddComponent<Rigidbody>().useGravity = false; b.gameObject.AddComponent<BoxCollider>();
             piece = World.Obj("piece", default, b.transform);
             b.breakerName = "Ground"; b.destroyTimer = 1.5f; b.cam1 = cam1; b.cam2 = cam2; b.bubs = bubs;
-            World.Add<BoxCollider>("Rock", Vector3.right * 5); World.Add<BoxCollider>("Ground", Vector3.right * 10);
+            World.Add<BoxCollider>("Rock", Vector3.right * 5); World.Add<BoxCollider>("Ground", new Vector3(10, -1, 0));
         });
         World.MoveTo(b, Vector3.right * 5); Assert.Same(b.transform, piece.parent);
         World.MoveTo(b, Vector3.right * 10);
@@ -36,12 +36,13 @@ public class WorldObjectTests
         Coffin c = null; Rigidbody rb = null;
         World.Load(() => {
             World.MainCamera(Vector3.back * 50); c = World.Add<Coffin>("coffin"); World.Obj("Trail", default, c.transform); Src(c).loop = false; c.inputDelay = .5f;
-            (rb = c.gameObject.AddComponent<Rigidbody>()).useGravity = false; rb.constraints = RigidbodyConstraints.FreezeAll;
-            World.Add<BoxCollider>("ground", Vector3.down * 2).size = new Vector3(50, 1, 50);
+            (rb = c.gameObject.AddComponent<Rigidbody>()).constraints = RigidbodyConstraints.FreezeAll; c.gameObject.AddComponent<BoxCollider>();
+            World.Add<BoxCollider>("ground", Vector3.down * 1.5f).size = new Vector3(50, 1, 50);
         });
-        Engine.SetAxis("Horizontal", 1); Engine.SetAxis("Vertical", 1); Engine.RunSeconds(.4f); Assert.True(!c.canInput && rb.constraints == RigidbodyConstraints.FreezeAll && rb.velocity == Vector3.zero);
+        Engine.SetAxis("Horizontal", 1); Engine.SetAxis("Vertical", 1); Engine.RunSeconds(.4f); Assert.True(!c.canInput && c.transform.position == Vector3.zero && rb.velocity == Vector3.zero);
         Assert.Equal(10, (Camera.main.transform.position - c.transform.position).magnitude, 3);
         Engine.RunSeconds(.5f);
+        Assert.Equal(-.5f, c.transform.position.y, 2);
         var s = c.GetComponent<AudioSource>(); Assert.True(c.canInput && rb.constraints == 0 && s.isPlaying && c.transform.eulerAngles.y > 1 && rb.velocity.x > 0 && rb.velocity.z > 0);
         c.transform.position = Vector3.up * 30; Engine.RunFrame(); Assert.False(s.isPlaying);
         foreach (var scene in new[] { "hell", "x" })
@@ -72,11 +73,11 @@ public class WorldObjectTests
         Rigidbody b = null;
         World.Load(() => {
             var g = World.Add<GraveIntroController>("intro");
-            g.Bubs = b = World.Player(); g.StartVelocity = Vector3.one; g.StartAngularVelocity = Vector3.up; g.Length = 1; g.NextSceneName = "grave";
+            g.Bubs = b = World.Player(); g.StartVelocity = Vector3.one; g.StartAngularVelocity = Vector3.up; g.Length = 1; g.NextSceneName = "Level2Grave";
         });
         Assert.True(b.velocity == Vector3.one && b.angularVelocity == Vector3.up);
         Engine.RunSeconds(.95f); Assert.True(At("test"));
-        Engine.RunSeconds(.1f); Assert.True(At("grave"));
+        Engine.RunSeconds(.1f); Assert.True(At("Level2Grave"));
     }
 
     [Fact]
@@ -142,8 +143,8 @@ public class WorldObjectTests
     public void FrogSoundsStartsAtARandomTimeWithPitchHalfOverScaleMagnitude()
     {
         AudioSource s = null;
-        World.Load(() => { s = Src(World.Add<FrogSounds>("frog")); s.clip = AudioClip.Create("croak", 10); s.transform.localScale = new Vector3(1, 2, 2); });
-        Engine.RunFrame(); Assert.InRange(s.time, 1e-4f, 10); Assert.Equal(.5f / 3, s.pitch, 5);
+        World.Load(() => { s = World.Add<FrogSounds>("frog").gameObject.AddComponent<AudioSource>(); s.clip = AudioClip.Create("croak", 10); s.transform.localScale = new Vector3(1, 2, 2); });
+        Engine.RunFrame(); Assert.True(s.isPlaying); Assert.InRange(s.time, 1e-4f, 10); Assert.Equal(.5f / 3, s.pitch, 5);
     }
 
     [Fact]

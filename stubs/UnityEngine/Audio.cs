@@ -36,6 +36,8 @@ namespace UnityEngine
 
         public float volume = 1f;
         public bool loop;
+        /// <summary>Whether the clip plays when the source's object is first activated, before the scripts' Start.</summary>
+        public bool playOnAwake = true;
 
         public AudioClip clip
         {

@@ -53,7 +53,7 @@ namespace UnityEngine
             return true;
         }
 
-        static float Axis(Vector3 v, int axis) => axis == 0 ? v.x : axis == 1 ? v.y : v.z;
+        internal static float Axis(Vector3 v, int axis) => axis == 0 ? v.x : axis == 1 ? v.y : v.z;
     }
 
     public class BoxCollider : Collider

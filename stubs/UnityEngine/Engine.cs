@@ -43,15 +43,20 @@ namespace UnityEngine
             if (!sceneOrder.Contains(name)) sceneOrder.Add(name);
         }
 
-        /// <summary>Loads a scene at once, as Application.LoadLevel does at the end of a frame.</summary>
+        /// <summary>Loads a scene at once, as Application.LoadLevel does at the end of a frame; a name that is not
+        /// registered is refused with an error and the current scene stays.</summary>
         public static void LoadScene(string name)
         {
+            if (!scenes.TryGetValue(name, out Action build))
+            {
+                Debug.LogError("Scene '" + name + "' couldn't be loaded: it is not registered.");
+                return;
+            }
             foreach (GameObject go in objects.ToArray())
                 if (go.transform.parent == null && !go.keepOnLoad) DestroyNow(go);
-            scenes.TryGetValue(name, out Action build);
             activeScene = name;
             hold++;
-            try { build?.Invoke(); }
+            try { build(); }
             finally { hold--; }
             if (!initialized)
             {
@@ -244,7 +249,12 @@ namespace UnityEngine
             foreach (Component c in go.components.ToArray())
             {
                 if (!go.activeInHierarchy) return;
-                if (!c.awoken) { c.awoken = true; if (c is MonoBehaviour mb) Call(mb, "Awake"); }
+                if (!c.awoken)
+                {
+                    c.awoken = true;
+                    if (c is MonoBehaviour mb) Call(mb, "Awake");
+                    else if (c is AudioSource s && s.playOnAwake && s.enabled) s.Play();
+                }
                 if (c is Behaviour b && b.enabled && !b.onEnabled && !c.destroyed) { b.onEnabled = true; Call(b, "OnEnable"); }
             }
             foreach (Transform child in go.transform.children.ToArray()) Activate(child.gameObject);

@@ -1,5 +1,6 @@
 // Part of a plain stand-in for the Unity engine (not Unity's code): rigid bodies moved by their
-// velocity, overlap messages between colliders, and ray casts. There is no collision response.
+// velocity within their constraints, solid colliders pushed apart, overlap messages between
+// colliders, and ray casts.
 using System;
 using System.Collections.Generic;
 
@@ -88,7 +89,27 @@ namespace UnityEngine
             return m > maxAngularVelocity ? w * (maxAngularVelocity / m) : w;
         }
 
-        /// <summary>One fixed step of motion: forces, gravity, drag, then move and turn.</summary>
+        /// <summary>The vector with its components on frozen axes set to 0; xFlag is the axis x's flag (y's and
+        /// z's follow it).</summary>
+        Vector3 Free(Vector3 v, int xFlag)
+        {
+            int c = (int)constraints;
+            return new Vector3((c & xFlag) != 0 ? 0f : v.x, (c & xFlag << 1) != 0 ? 0f : v.y, (c & xFlag << 2) != 0 ? 0f : v.z);
+        }
+
+        /// <summary>Whether contacts may move the body along that axis (0 for x, 1 for y, 2 for z).</summary>
+        internal bool Moves(int axis) { return !isKinematic && ((int)constraints & 2 << axis) == 0; }
+
+        /// <summary>Moves the body out of a contact and takes away the part of its velocity that points back into it.</summary>
+        internal void PushOut(Vector3 move)
+        {
+            transform.position += move;
+            Vector3 n = move.normalized;
+            float into = Vector3.Dot(velocity, n);
+            if (into < 0f) velocity -= n * into;
+        }
+
+        /// <summary>One fixed step of motion: forces, gravity, drag, then move and turn on the axes not frozen.</summary>
         internal void Integrate(float dt)
         {
             if (isKinematic)
@@ -99,9 +120,9 @@ namespace UnityEngine
             }
             Vector3 v = velocity + pendingAcceleration * dt;
             if (useGravity) v += Physics.gravity * dt;
-            v *= 1f / (1f + drag * dt);
+            v = Free(v * (1f / (1f + drag * dt)), (int)RigidbodyConstraints.FreezePositionX);
             Vector3 w = angularVelocity + pendingAngularAcceleration * dt;
-            w = ClampSpin(w * (1f / (1f + angularDrag * dt)));
+            w = Free(ClampSpin(w * (1f / (1f + angularDrag * dt))), (int)RigidbodyConstraints.FreezeRotationX);
             pendingAcceleration = Vector3.zero;
             pendingAngularAcceleration = Vector3.zero;
             velocity = v;
@@ -181,6 +202,9 @@ namespace UnityEngine
                     touching.Add(((live[i], live[j]), trigger));
                 }
 
+            foreach (var t in touching)
+                if (!t.trigger) Separate(t.key.Item1, t.key.Item2);
+
             // A pair found in the opposite order to the kept contact is taken in the kept order.
             for (int i = 0; i < touching.Count; i++)
             {
@@ -213,6 +237,28 @@ namespace UnityEngine
                 if (t.trigger) { Tell(a, "OnTriggerEnter", b); Tell(b, "OnTriggerEnter", a); }
                 else { Tell(a, "OnCollisionEnter", new Collision(b)); Tell(b, "OnCollisionEnter", new Collision(a)); }
             }
+        }
+
+        /// <summary>Pushes the bodies of two overlapping solid colliders apart along the axis of least overlap (both
+        /// share the move when both can move), each losing the part of its velocity that points into the other.</summary>
+        static void Separate(Collider a, Collider b)
+        {
+            Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
+            Bounds ba = a.bounds, bb = b.bounds;
+            int axis = 0;
+            float depth = float.PositiveInfinity, side = 0f;
+            for (int k = 0; k < 3; k++)
+            {
+                float below = Collider.Axis(ba.max, k) - Collider.Axis(bb.min, k), above = Collider.Axis(bb.max, k) - Collider.Axis(ba.min, k);
+                if (Mathf.Min(below, above) < depth) { depth = Mathf.Min(below, above); axis = k; side = below < above ? -1f : 1f; }
+            }
+            if (depth <= 0f) return;
+            // From b toward a.
+            Vector3 normal = new Vector3(axis == 0 ? side : 0f, axis == 1 ? side : 0f, axis == 2 ? side : 0f);
+            bool moveA = ra != null && ra.Moves(axis), moveB = rb != null && rb.Moves(axis);
+            float share = moveA && moveB ? 0.5f : 1f;
+            if (moveA) ra.PushOut(normal * (depth * share));
+            if (moveB) rb.PushOut(normal * (-depth * share));
         }
 
         static bool IsLive(Collider c)
