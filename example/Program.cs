@@ -3,7 +3,9 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Linq;
 using System.Threading;
+using assets;
 using UnityEngine;
 
 static class Program
@@ -44,8 +46,11 @@ static class Program
             if (scene != Application.loadedLevelName)
                 Console.WriteLine("[scene] " + (scene = Application.loadedLevelName));
             foreach (TextMesh mesh in UnityEngine.Object.FindObjectsOfType<TextMesh>())
-                if (!texts.TryGetValue(mesh, out string last) || last != mesh.text)
-                    Console.WriteLine("[text] " + mesh.name + ": " + (texts[mesh] = mesh.text).Replace("\n", " / "));
+            {
+                string shown = mesh.text.Replace("\n", " / ") + Tint(mesh.color);
+                if (!texts.TryGetValue(mesh, out string last) || last != shown)
+                    Console.WriteLine("[text] " + mesh.name + ": " + (texts[mesh] = shown));
+            }
             GameObject player = GameObject.Find("bubsy");
             if (player && Time.time >= nextPosition)
             {
@@ -55,6 +60,12 @@ static class Program
             int wait = (int)(Time.time * 1000 - clock.ElapsedMilliseconds);
             if (wait > 0) Thread.Sleep(wait);
         }
+    }
+
+    /// <summary>The colour of a text, named when it is one that the cheat codes show.</summary>
+    static string Tint(Color c)
+    {
+        return c == Color.green ? " (green)" : c == Color.blue ? " (blue)" : c == Color.red ? " (red)" : "";
     }
 
     static void Feed(ConsoleKeyInfo key)
@@ -119,6 +130,46 @@ static class Program
         loader.buffer = Child("buffer", Vector3.zero, loader.transform);
         loader.textMesh = Add<TextMesh>("title text", Vector3.down, loader.transform);
         loader.textMesh.text = "Press Return";
+
+        CheatCoder cheats = Add<CheatCoder>("CheatCoder", Vector3.up * 2);
+        cheats.gameObject.AddComponent<AudioSource>();
+        cheats.textMesh = Add<TextMesh>("cheat text", Vector3.up * 2, cheats.transform);
+        cheats.shadowMesh = Add<TextMesh>("cheat shadow", Vector3.up * 2, cheats.transform);
+        cheats.goodLetterClip = AudioClip.Create("good letter", 0.2f);
+        cheats.badLetterClip = AudioClip.Create("bad letter", 0.2f);
+        cheats.successClip = AudioClip.Create("success", 1f);
+
+        // The example's own made-up code table: "ton" makes pickups weighty and says so. A tree per
+        // prefix makes "t" and "to" partial codes.
+        PalmTree("t");
+        PalmTree("to");
+        PalmTree("ton", new[] { "2", "VarShare", "weightyPickups", "-" }, new[] { "6", "-", "-", "heavy hairballs" });
+    }
+
+    /// <summary>A palm tree holding one code as CodeChecker reads it: branch 0's coconut is the code's hash, each
+    /// later branch one action (type number, class, member, value), a coconut each.</summary>
+    static void PalmTree(string code, params string[][] actions)
+    {
+        PalmTree tree = Add<PalmTree>("palm tree " + code, Vector3.zero);
+        tree.TreeSwayed = new PalmTree.SwayEvent();
+        tree.Branches = actions.Prepend(new[] { CodeChecker.GetHash(code) })
+            .Select(branch => new PalmTree.SwayBranch { Coconuts = branch.Select(text => Coconut(text, tree.transform)).ToArray() })
+            .ToArray();
+    }
+
+    /// <summary>A coconut whose mesh has one vertex per character, the character's eight bits in uv (bits 0-1), uv2
+    /// (bits 2-3) and color (bits 4-7).</summary>
+    static Coconut Coconut(string text, Transform tree)
+    {
+        MeshFilter filter = Add<MeshFilter>("coconut", Vector3.zero, tree);
+        filter.sharedMesh = new Mesh
+        {
+            vertices = new Vector3[text.Length],
+            uv = text.Select(c => new Vector2(c & 1, c >> 1 & 1)).ToArray(),
+            uv2 = text.Select(c => new Vector2(c >> 2 & 1, c >> 3 & 1)).ToArray(),
+            colors = text.Select(c => new Color(c >> 4 & 1, c >> 5 & 1, c >> 6 & 1, c >> 7 & 1)).ToArray(),
+        };
+        return filter.gameObject.AddComponent<Coconut>();
     }
 
     static void BuildBubsyland()
@@ -128,8 +179,9 @@ static class Program
 
         var player = Add<Rigidbody>("bubsy", new Vector3(0, 0.5f, 0));
         player.tag = "Player";
-        player.useGravity = false;
         player.gameObject.AddComponent<SphereCollider>();
+        player.gameObject.AddComponent<MeshRenderer>();
+        player.gameObject.AddComponent<PlayerVisibility>();
         Flapp flapp = player.gameObject.AddComponent<Flapp>();
         flapp.flapForce = 3f;
         flapp.flapVec = new Vector3(0, 1, 0.5f);
