@@ -64,14 +64,7 @@ namespace UnityEngine
             return components.OfType<T>().FirstOrDefault();
         }
 
-        public T GetComponentInChildren<T>() where T : class
-        {
-            if (!activeInHierarchy) return null;
-            T found = GetComponent<T>();
-            foreach (Transform child in transform.children)
-                found = found ?? child.gameObject.GetComponentInChildren<T>();
-            return found;
-        }
+        public T GetComponentInChildren<T>() where T : class { return GetComponentsInChildren<T>().FirstOrDefault(); }
 
         /// <summary>The components of that type on this object and its active children, this object's first.</summary>
         public T[] GetComponentsInChildren<T>() where T : class

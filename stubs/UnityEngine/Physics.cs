@@ -98,7 +98,7 @@ namespace UnityEngine
         }
 
         /// <summary>Whether contacts may move the body along that axis (0 for x, 1 for y, 2 for z).</summary>
-        internal bool Moves(int axis) { return !isKinematic && ((int)constraints & 2 << axis) == 0; }
+        internal bool Moves(int axis) { return !isKinematic && ((int)constraints & (int)RigidbodyConstraints.FreezePositionX << axis) == 0; }
 
         /// <summary>Moves the body out of a contact and takes away the part of its velocity that points back into it.</summary>
         internal void PushOut(Vector3 move)
@@ -250,7 +250,8 @@ namespace UnityEngine
             for (int k = 0; k < 3; k++)
             {
                 float below = Collider.Axis(ba.max, k) - Collider.Axis(bb.min, k), above = Collider.Axis(bb.max, k) - Collider.Axis(ba.min, k);
-                if (Mathf.Min(below, above) < depth) { depth = Mathf.Min(below, above); axis = k; side = below < above ? -1f : 1f; }
+                float overlap = Mathf.Min(below, above);
+                if (overlap < depth) { depth = overlap; axis = k; side = below < above ? -1f : 1f; }
             }
             if (depth <= 0f) return;
             // From b toward a.
