@@ -73,11 +73,14 @@ public class BreakOnGround : MonoBehaviour
             child.gameObject.layer = 12; // Banner layer
         }
 
+        // The rest of destroyTimer, counted from the break as for the pieces.
+        Destroy(gameObject, Mathf.Max(0f, destroyTimer - 1f));
     }
 
     /// <summary>
     /// Gives every descendant a rigidbody, an explosion push and a spin, then destroys it after
-    /// destroyTimer. Children named starting with "bubsy" are skipped along with their subtrees.
+    /// destroyTimer (the root, in DoSwitch). Children named starting with "bubsy" are skipped along
+    /// with their subtrees.
     /// </summary>
     public void DoBreak(Transform tran)
     {
@@ -105,6 +108,8 @@ public class BreakOnGround : MonoBehaviour
 
         tran.GetComponent<Rigidbody>().AddTorque(Random.onUnitSphere * 100);
 
-        Destroy(tran.gameObject, destroyTimer);
+        // The root holds the DoSwitch Invoke, so DoSwitch destroys it.
+        if (tran != transform)
+            Destroy(tran.gameObject, destroyTimer);
     }
 }

@@ -59,12 +59,12 @@ public class beesCam : MonoBehaviour {
                  
                          foreach(Rigidbody RR in GOS)
                          {
-                             RR.AddExplosionForce(15.0f,artMesh.position + artMesh.right * -4.1f,10.0f,1.0f,ForceMode.VelocityChange) ;
-                             // Set inside the loop, so with no rigidbodies in the scene fadeOut
-                             // never turns on and the fly-in never starts.
-                             fadeOut = true ;
-                             freeze = 0.0f;
+                             // A rigidbody destroyed since Start is skipped.
+                             if(RR)
+                                 RR.AddExplosionForce(15.0f,artMesh.position + artMesh.right * -4.1f,10.0f,1.0f,ForceMode.VelocityChange) ;
                          }
+                         fadeOut = true ;
+                         freeze = 0.0f;
                 
              }
          }

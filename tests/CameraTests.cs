@@ -58,5 +58,11 @@ public class CameraTests
         bool on = false, off = false;
         World.Until(() => { off |= on && !f.enabled; on |= f.enabled; return Application.loadedLevelName == "credits"; });
         Assert.True(on && off && Application.loadedLevelName == "credits");
+        // With no rigidbody in the scene the blast has nothing to push, and the fly-in still comes.
+        World.Load(() => {
+            c = World.Add<beesCam>("cam", new Vector3(0, 2.5f, -15)); c.keyFrame = c.bubs = World.Obj("key", c.transform.position);
+            c.artMesh = World.Add<MeshRenderer>("art").transform; c.eyeMesh = World.Add<MeshRenderer>("eye").transform; c.flicka = World.Add<Camera>("flicka").transform;
+        });
+        Engine.PressKey(KeyCode.N); World.Until(() => Application.loadedLevelName == "credits");
     }
 }

@@ -132,6 +132,10 @@ public class TitleAndCheatTests
         string log = World.Errors(() => Run(CodeEngine.ActionType.None, "VarShare", "multiBubs", "9"));
         Assert.Equal(3, VarShare.multiBubs);
         Assert.Contains("None", log);
+        TextWriter output = Console.Out; var opened = new StringWriter(); Console.SetOut(opened);
+        try { Run(CodeEngine.ActionType.OpenYoutube, "", "", "https://video.example/watch"); }
+        finally { Console.SetOut(output); }
+        Assert.Contains("OpenURL: https://video.example/watch", opened.ToString());
     }
 
     [Fact]

@@ -18,16 +18,17 @@ public class WorldObjectTests
             (look = bubs.gameObject.AddComponent<MeshRenderer>()).enabled = false;
             b = World.Add<BreakOnGround>("crate"); Src(b); b.gameObject.AddComponent<Rigidbody>().useGravity = false; b.gameObject.AddComponent<BoxCollider>();
             piece = World.Obj("piece", default, b.transform);
-            b.breakerName = "Ground"; b.destroyTimer = 1.5f; b.cam1 = cam1; b.cam2 = cam2; b.bubs = bubs;
+            b.breakerName = "Ground"; b.destroyTimer = .5f; b.cam1 = cam1; b.cam2 = cam2; b.bubs = bubs;
             World.Add<BoxCollider>("Rock", Vector3.right * 5); World.Add<BoxCollider>("Ground", new Vector3(10, -1, 0));
         });
         World.MoveTo(b, Vector3.right * 5); Assert.Same(b.transform, piece.parent);
         World.MoveTo(b, Vector3.right * 10);
         Assert.True(piece.parent == null && piece.GetComponent<Rigidbody>() && look.enabled && cam1.enabled && cam1.target == bubs.transform && bubs.transform.position == Vector3.right * 10);
-        Engine.RunSeconds(1);
-        var box = Object.FindObjectOfType<DialogBox>(); Assert.True(!cam1.enabled && cam2.enabled && music.isPlaying && box.target == bubs.transform);
-        Assert.Equal("What a wild ride. Im finally an adult", box.wantedText);
         Engine.RunSeconds(.5f); Assert.False(piece);
+        // The switch still comes a second after the break, though the pieces went before it; then the crate goes.
+        Engine.RunSeconds(.5f);
+        var box = Object.FindObjectOfType<DialogBox>(); Assert.True(!cam1.enabled && cam2.enabled && music.isPlaying && box.target == bubs.transform && !b);
+        Assert.Equal("What a wild ride. Im finally an adult", box.wantedText);
     }
 
     [Fact]

@@ -73,7 +73,7 @@ namespace assets
             {
                 return value;
             }
-            else if (type == ActionType.OpenUrl)
+            else if (type.EqualsAny(ActionType.OpenUrl, ActionType.OpenYoutube))
             {
                 Application.OpenURL(value);
                 return null;
