@@ -35,10 +35,20 @@ public class BLoader : MonoBehaviour {
     }
 
     IEnumerator Co_LoadBundle(string url, string sceneName) {
-        // An entry means the bundle is downloaded or in progress. A failed download removes it, so
-        // a later call retries.
-        if (!loadedBundles.ContainsKey(url)) {
-            yield return StartCoroutine(Co_DownloadBundle(url, false));
+        // An empty url is a scene built into the game, with no bundle to download. An entry means the
+        // bundle is downloaded or in progress. A failed download removes it, so a later call retries.
+        if (url.Length > 0) {
+            if (!loadedBundles.ContainsKey(url)) {
+                yield return StartCoroutine(Co_DownloadBundle(url, false));
+            }
+            // Waits for a download that an earlier call started; a failed one leaves no scene to load.
+            bool ready;
+            while (loadedBundles.TryGetValue(url, out ready) && !ready) {
+                yield return null;
+            }
+            if (!ready) {
+                yield break;
+            }
         }
         yield return StartCoroutine(Co_LoadScene(sceneName));
         yield return null;
@@ -59,8 +69,12 @@ public class BLoader : MonoBehaviour {
             UnityEngine.Debug.Log(web.error);
             DialogBox.Show("Oops! " + web.error, 10, VarShare.playerTrans, 1f, 1f);
             loadedBundles.Remove(url);
+            web.Dispose();
             yield break;
         }
+        // Loading the bundle registers the scenes it holds, so they can be loaded by name.
+        AssetBundle bundle = web.assetBundle;
+        web.Dispose();
         loadedBundles[url] = true;
     }
 

@@ -8,7 +8,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-    public class WWW
+    public class WWW : IDisposable
     {
         static readonly HttpClient client = new HttpClient();
         // Bundles fetched by LoadFromCacheOrDownload: url -> (version, bytes). Kept for the program's life.
@@ -134,6 +134,9 @@ namespace UnityEngine
                 lock (gate) return bundle ??= new AssetBundle(BundleName(url), b);
             }
         }
+
+        /// <summary>Releases the download's bytes; a bundle already made from them keeps its own.</summary>
+        public void Dispose() { lock (gate) data = null; }
 
         static string BundleName(string url)
         {
