@@ -42,6 +42,9 @@ public class Coconut : MonoBehaviour
         {
             // Bounds
 
+            // The first vertex starts the bounds, so they hold the vertices alone.
+            if (i == 0)
+                bounds = new Bounds(mesh.vertices[i], Vector3.zero);
             bounds.Encapsulate(mesh.vertices[i]);
 
             // Sway type

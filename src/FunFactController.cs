@@ -61,7 +61,9 @@ public class FunFactController : MonoBehaviour
 
             if ( animT < 1f )
             {
-                animT               += Time.deltaTime;
+                // OnGUI runs for each GUI event; the frame's time is added at its repaint alone.
+                if ( Event.current.type == EventType.Repaint )
+                    animT           += Time.deltaTime;
                 WindowRect.width    = Mathf.Lerp( 16, FullRect.width, animT );
                 WindowRect.height   = Mathf.Lerp( 16, FullRect.height, animT );
             }

@@ -245,9 +245,8 @@ public class ToStoneCutscene : MonoBehaviour
 			walkTimer += 0.03f;
 			if (walkTimer > 4.5f)
 			{
-				// Only runs past 4.5, so value starts at 2 and the ease input is already beyond 1
-				// by the time it is used.
-				float value = walkTimer - 3.5f;
+				// Only runs past 4.5: the ease input goes from 0 and reaches full opacity at 5.0.
+				float value = walkTimer - 4.5f;
 				value *= 2f;
 				this.fadeToWhite.material.color = new Color(0f, 0f, 0f, TorvaBexEasing.EaseInOutCubic(0f, 1f, value));
 			}

@@ -36,7 +36,7 @@ public class Coffin : MonoBehaviour
 				pos += Random.onUnitSphere * 12f;
 				pos += this.transform.position;
 				child.transform.position = pos;
-				AudioListener aud = this.GetComponentInChildren<AudioListener>();
+				AudioListener aud = child.GetComponentInChildren<AudioListener>();
 				if(aud != null)
 				{
 					aud.enabled = false;

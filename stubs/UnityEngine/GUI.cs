@@ -74,6 +74,16 @@ namespace UnityEngine
         internal static void Clear() { BeginFrame(); }
     }
 
+    public enum EventType { Repaint }
+
+    /// <summary>The GUI event being handled. The stand-in runs one OnGUI pass a frame, which takes the frame's
+    /// input and draws, so it is always the repaint.</summary>
+    public class Event
+    {
+        public static Event current { get; } = new Event();
+        public EventType type { get { return EventType.Repaint; } }
+    }
+
     public static class GUILayout
     {
         /// <summary>Draws a text label; kept for the host in Engine.Labels.</summary>
