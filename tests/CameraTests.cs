@@ -45,12 +45,15 @@ public class CameraTests
     public void BeesCamFollowsNearTheArtBlastsAfter20SecondsFliesInAndLoadsCredits()
     {
         beesCam c = null; Rigidbody p = null; Camera f = null;
-        World.Load(() => {
+        // The ending scene; without a player, the camera's key frame stands for it.
+        void Ending(Transform bubs)
+        {
             c = World.Add<beesCam>("cam", new Vector3(0, 2.5f, -15)); c.keyFrame = World.Obj("key", c.transform.position);
-            c.bubs = (p = World.Player(position: Vector3.right * 30)).transform;
+            c.bubs = bubs ?? c.keyFrame;
             c.artMesh = World.Add<MeshRenderer>("art").transform; c.eyeMesh = World.Add<MeshRenderer>("eye").transform;
             c.flicka = (f = World.Add<Camera>("flicka")).transform; f.enabled = false;
-        });
+        }
+        World.Load(() => Ending((p = World.Player(position: Vector3.right * 30)).transform));
         Engine.RunSeconds(4); Assert.InRange(c.transform.position.x, 1, 48);
         World.MoveTo(p, Vector3.right * 2);
         Engine.RunSeconds(19.8f); Assert.Equal(Vector3.zero, p.velocity);
@@ -59,10 +62,7 @@ public class CameraTests
         World.Until(() => { off |= on && !f.enabled; on |= f.enabled; return Application.loadedLevelName == "credits"; });
         Assert.True(on && off && Application.loadedLevelName == "credits");
         // With no rigidbody in the scene the blast has nothing to push, and the fly-in still comes.
-        World.Load(() => {
-            c = World.Add<beesCam>("cam", new Vector3(0, 2.5f, -15)); c.keyFrame = c.bubs = World.Obj("key", c.transform.position);
-            c.artMesh = World.Add<MeshRenderer>("art").transform; c.eyeMesh = World.Add<MeshRenderer>("eye").transform; c.flicka = World.Add<Camera>("flicka").transform;
-        });
+        World.Load(() => Ending(null));
         Engine.PressKey(KeyCode.N); World.Until(() => Application.loadedLevelName == "credits");
     }
 }
