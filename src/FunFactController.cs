@@ -96,8 +96,8 @@ public class FunFactController : MonoBehaviour
     {
         var rect    = new Rect( 0, 0, 256, 128 );
         // Position keeps the 256x128 window inside the screen when the screen is larger than that.
-        rect.x      = UnityEngine.Random.Range( 0f, ( float ) Screen.width - rect.width );
-        rect.y      = UnityEngine.Random.Range( 0f, ( float ) Screen.height - rect.height );
+        rect.x      = UnityEngine.Random.Range( 0f, Screen.width - rect.width );
+        rect.y      = UnityEngine.Random.Range( 0f, Screen.height - rect.height );
         
         var popup   = new FunFactPopup( rect )
         {

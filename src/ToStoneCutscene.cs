@@ -60,8 +60,8 @@ public class ToStoneCutscene : MonoBehaviour
 		// The shake offset is mirrored on x and y because the matrix below flips z; Unity's view
 		// matrix looks down negative z, so the scale (1,1,-1) is needed to keep the camera facing
 		// forward.
-		cameraShakePosition.x *= (float)-1;
-		cameraShakePosition.y *= (float)-1;
+		cameraShakePosition.x *= -1f;
+		cameraShakePosition.y *= -1f;
 		Matrix4x4 a = Matrix4x4.TRS(cameraShakePosition, this.m_cameraShakeRotation, new Vector3(1f, 1f, -1f));
 		// This overrides the view matrix every frame, so the shake is applied on top of wherever
 		// the coroutine last put the transform without moving the transform itself.
@@ -119,7 +119,7 @@ public class ToStoneCutscene : MonoBehaviour
 		{
 			// Earlier stones get a longer delay: with 10 stones, stone 0 waits 3.0 s and stone 9
 			// waits 2.1 s, so they shrink away in reverse order.
-			base.StartCoroutine(this.ScaleStone(this.stones[j].transform, 2f + 0.1f * (float)(this.stones.Length - j)));
+			base.StartCoroutine(this.ScaleStone(this.stones[j].transform, 2f + 0.1f * (this.stones.Length - j)));
 			yield return new WaitForSeconds(0.1f);
 		}
 		yield return new WaitForSeconds(2.1f);
@@ -212,7 +212,7 @@ public class ToStoneCutscene : MonoBehaviour
 				}
 			}
 			// If every stone has fallen below -20, ct is zero and this divides by zero.
-			sumPos /= (float)ct;
+			sumPos /= ct;
 			walkTimer += Time.deltaTime;
 			this.main.transform.position = this.cam06.transform.position;
 			this.main.transform.rotation = Quaternion.LookRotation(sumPos - this.main.transform.position);
@@ -344,7 +344,7 @@ public class ToStoneCutscene : MonoBehaviour
 				GameObject gameObject = new GameObject();
 				// Mathf.Repeat cycles through the talk points in order, and the random sphere
 				// offset keeps bubbles from stacking on the same spot.
-				gameObject.transform.position = this.mirrorBubsyTalkPoints[(int)Mathf.Repeat(tick, (float)this.mirrorBubsyTalkPoints.Length)].position + UnityEngine.Random.insideUnitSphere * 2f;
+				gameObject.transform.position = this.mirrorBubsyTalkPoints[(int)Mathf.Repeat(tick, this.mirrorBubsyTalkPoints.Length)].position + UnityEngine.Random.insideUnitSphere * 2f;
 				DialogBox.Show(array[num], 5.4f, gameObject.transform, 2.3f, 1f);
 			}
 			yield return new WaitForSeconds(0.02f);

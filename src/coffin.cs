@@ -31,7 +31,7 @@ public class Coffin : MonoBehaviour
 			{
 				string old_name = this.gameObject.name;
 				this.gameObject.name += "_dont_copy";
-				GameObject child = GameObject.Instantiate(this.gameObject) as GameObject;
+				GameObject child = GameObject.Instantiate(this.gameObject);
 				Vector3 pos = Vector3.up * 15f;
 				pos += Random.onUnitSphere * 12f;
 				pos += this.transform.position;
