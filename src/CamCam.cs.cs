@@ -108,9 +108,6 @@ public class CamCam : MonoBehaviour {
         lastD = opacity;
         lastMatName = matName;
 
-        //calculate previous relative rotation to target
-        float disSpeed = (Vector3.Dot(fakeForward, target.forward) * -1f + 1);
-
         float rotSpeed = 1;
 
 

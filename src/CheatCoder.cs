@@ -10,11 +10,9 @@ public class CheatCoder : MonoBehaviour {
             return _curString;
         }
         set {
-            var text = value;
-            shadowMesh.text = text;
-            text = text;
-            textMesh.text = text;
-            _curString = text;
+            shadowMesh.text = value;
+            textMesh.text = value;
+            _curString = value;
         }
     }
 

@@ -23,9 +23,8 @@ public class Collectable : MonoBehaviour {
                 Vector3 dirToUse = dirFromBub + Vector3.up;
                 GetComponent<Rigidbody>().AddForce(dirToUse * 8, ForceMode.Impulse);
                 GetComponent<Rigidbody>().AddTorque(Random.onUnitSphere);
-                AudioClip clip = collectSound;
-                if (clip != null) {
-                    AudioSource.PlayClipAtPoint(clip, transform.position);
+                if (collectSound != null) {
+                    AudioSource.PlayClipAtPoint(collectSound, transform.position);
                 }
             } else {
                 // Only the non-weighty mode counts the pickup.

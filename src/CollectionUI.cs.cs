@@ -142,8 +142,7 @@ public class CollectionUI : MonoBehaviour {
 
     public static ItemInfo GetItemInfo(string id) {
         // The indexer throws on an unknown id.
-        ItemInfo info = itemDic[id];
-        return info;
+        return itemDic[id];
     }
 
     public static void OnCollect(string id) {

@@ -51,7 +51,6 @@ public class Flapp : MonoBehaviour {
         // Forward input adds to the flap's local z, so holding forward flaps forward.
         v.z += vec.y;
         GetComponent<Rigidbody>().AddRelativeForce(v * flapForce);
-        float curSpeed = GetComponent<Rigidbody>().velocity.magnitude;
         // The clamp acts on the current velocity; the force added above is applied at the next
         // physics step.
         GetComponent<Rigidbody>().velocity = Vector3.ClampMagnitude(GetComponent<Rigidbody>().velocity, maxSpeed);

@@ -73,8 +73,7 @@ public class Loader : MonoBehaviour {
             // Download progress of 0 to 1 maps to one full turn, e.g. 0.5 gives 180 degrees.
             headEul.x = web.progress * 360;
             bubHead.localEulerAngles = headEul;
-            string txt = "Downloading...";
-            textMesh.text = txt;
+            textMesh.text = "Downloading...";
             // Swings the text between -20 and +20 degrees at 90 degrees per second, about 0.44 s
             // per sweep.
             textMesh.transform.localEulerAngles = new Vector3(0, 0, Mathf.PingPong(Time.time * 90, 40) - 20);
@@ -90,8 +89,7 @@ public class Loader : MonoBehaviour {
         while (!asynchOp.isDone) {
             headEul.y = asynchOp.progress * 360;
             bubHead.localEulerAngles = headEul;
-            string txt = "Loading...";
-            textMesh.text = txt;
+            textMesh.text = "Loading...";
             textMesh.transform.localEulerAngles = new Vector3(0, 0, Mathf.PingPong(Time.time * 90, 40) - 20);
             yield return null;
         }

@@ -59,7 +59,6 @@ public class RPGGun : MonoBehaviour
 
     void LateUpdate()
     {
-        Quaternion right = Quaternion.Euler(354f, 1.5f, 138.76f);
     }
 
     void Update()

@@ -202,10 +202,9 @@ public class ToStoneCutscene : MonoBehaviour
 			Vector3 sumPos = Vector3.zero;
 			for (int n = 0; n < this.stonesR.Length; n++)
 			{
-				Vector3 position = this.stonesR[n].transform.position;
 				// Stones that fell far out of the scene are left out so they don't drag the
 				// look-at point down.
-				if (position.y > -20f)
+				if (this.stonesR[n].transform.position.y > -20f)
 				{
 					sumPos += this.stonesR[n].transform.position;
 					ct++;
@@ -246,9 +245,7 @@ public class ToStoneCutscene : MonoBehaviour
 			if (walkTimer > 4.5f)
 			{
 				// Only runs past 4.5: the ease input goes from 0 and reaches full opacity at 5.0.
-				float value = walkTimer - 4.5f;
-				value *= 2f;
-				this.fadeToWhite.material.color = new Color(0f, 0f, 0f, TorvaBexEasing.EaseInOutCubic(0f, 1f, value));
+				this.fadeToWhite.material.color = new Color(0f, 0f, 0f, TorvaBexEasing.EaseInOutCubic(0f, 1f, (walkTimer - 4.5f) * 2f));
 			}
 			yield return new WaitForSeconds(0.03f);
 		}

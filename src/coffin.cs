@@ -70,7 +70,6 @@ public class Coffin : MonoBehaviour
 
         GetComponent<Rigidbody>().AddForce(moveDir * forceMul * Time.deltaTime);
 
-        RaycastHit hit;
         // Counts as grounded when anything is within 3.1 units straight below; the rolling sound
         // plays only then.
         bool isGrounded = Physics.Raycast(transform.position, -Vector3.up, 3.1f);
