@@ -21,7 +21,7 @@ public class CamCam : MonoBehaviour {
     private Quaternion lastBugsRot;
     private Vector3 tOffset;
     private float tHeight;
-    string lastMatName = "None";
+    string lastHitName = "None";
     float heightLerpMult = 1f;
 
     void Start() {
@@ -75,50 +75,50 @@ public class CamCam : MonoBehaviour {
         tHeight = Mathf.SmoothStep(tHeight, tempHeight, Time.deltaTime * heightLerpMult);
 
         RaycastHit hitInfo = new RaycastHit();
-        string matName = "None";
-        float opacity = lastD;
+        string hitName = "None";
+        float dist = lastD;
 
         if (Physics.Raycast(target.position + tOffset, transform.position - (target.position + tOffset), out hitInfo, distance)) {
 
             // Keeps 0.2 units clear of the hit surface, never closer than 0.3 or farther than
             // distance.
-            opacity = Mathf.Clamp(hitInfo.distance - .2f, 0.3f, distance);
+            dist = Mathf.Clamp(hitInfo.distance - .2f, 0.3f, distance);
             if (hitInfo.transform.GetComponent<Renderer>() != null) {
-                matName = hitInfo.transform.name;
+                hitName = hitInfo.transform.name;
             } else {
-                matName = "None";
+                hitName = "None";
                 // Colliders without a renderer on the player, or this one named object, do not
                 // pull the camera in.
                 if (hitInfo.transform.CompareTag("Player") || hitInfo.transform.name == "pasted__pCube204") {
-                    opacity = distance;
+                    dist = distance;
                 }
             }
 
         } else {
-            opacity = distance;
-            matName = "None";
+            dist = distance;
+            hitName = "None";
         }
 
         lastBugsPos = target.position;
         lastBugsRot = target.rotation;
 
         // Behind trees and fans the distance blends slowly; otherwise it moves halfway each frame.
-        opacity = Mathf.Lerp(lastD, opacity, (matName.StartsWith("tree") || matName.StartsWith("fan")) ? Time.deltaTime : 0.5f);
+        dist = Mathf.Lerp(lastD, dist, (hitName.StartsWith("tree") || hitName.StartsWith("fan")) ? Time.deltaTime : 0.5f);
 
-        lastD = opacity;
-        lastMatName = matName;
+        lastD = dist;
+        lastHitName = hitName;
 
         float rotSpeed = 1;
 
 
 
-        // Renormalised so the trailing distance stays equal to opacity.
+        // Renormalised so the trailing distance stays equal to dist.
         fakeForward = Vector3.Lerp(fakeForward, target.forward, Time.deltaTime * damping * rotSpeed).normalized;
 
 
         Debug.DrawRay(target.position + tOffset, transform.position - (target.position + tOffset), Color.red, 1);
 
-        transform.position = target.position + new Vector3(0, tHeight, 0) - (fakeForward * opacity);
+        transform.position = target.position + new Vector3(0, tHeight, 0) - (fakeForward * dist);
         transform.LookAt(target.position + tOffset, target.up); // do it by force
 
 

@@ -7,12 +7,12 @@ public class CheatCoder : MonoBehaviour {
     Dictionary<string, Action> _betterCheatSystem = new Dictionary<string, Action>();
     public string drawString {
         get {
-            return _curString;
+            return _drawString;
         }
         set {
             shadowMesh.text = value;
             textMesh.text = value;
-            _curString = value;
+            _drawString = value;
         }
     }
 
@@ -24,7 +24,7 @@ public class CheatCoder : MonoBehaviour {
             textMesh.color = value;
         }
     }
-    string _curString = string.Empty;
+    string _drawString = string.Empty;
     public AudioClip goodLetterClip;
     public AudioClip badLetterClip;
     public AudioClip successClip;

@@ -99,9 +99,9 @@ public class DarkBubsyBarn : MonoBehaviour
     {
         Vector3 distOP = origin - point;
         // Get the vector perpendicular to direction
-        Vector3 perpenduculi = (distOP) - Vector3.Dot(distOP, direction) * direction;
+        Vector3 perpendicular = (distOP) - Vector3.Dot(distOP, direction) * direction;
 
-        return perpenduculi.magnitude;
+        return perpendicular.magnitude;
     }
 
     /// <summary>

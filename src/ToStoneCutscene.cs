@@ -62,10 +62,10 @@ public class ToStoneCutscene : MonoBehaviour
 		// forward.
 		cameraShakePosition.x *= -1f;
 		cameraShakePosition.y *= -1f;
-		Matrix4x4 a = Matrix4x4.TRS(cameraShakePosition, this.m_cameraShakeRotation, new Vector3(1f, 1f, -1f));
+		Matrix4x4 shakeMatrix = Matrix4x4.TRS(cameraShakePosition, this.m_cameraShakeRotation, new Vector3(1f, 1f, -1f));
 		// This overrides the view matrix every frame, so the shake is applied on top of wherever
 		// the coroutine last put the transform without moving the transform itself.
-		this.main.worldToCameraMatrix = a * this.main.transform.worldToLocalMatrix;
+		this.main.worldToCameraMatrix = shakeMatrix * this.main.transform.worldToLocalMatrix;
 		this.m_timer += Time.deltaTime;
 	}
 
@@ -139,13 +139,13 @@ public class ToStoneCutscene : MonoBehaviour
 		yield return new WaitForSeconds(2.4f);
 		this.adultBubsyFlyIn.gameObject.SetActive(true);
 		this.adultBubsyFlyIn.gameObject.SetActive(true);
-		Vector3 flyInStartPosi = this.adultBubsyFlyIn.position;
+		Vector3 flyInStartPosition = this.adultBubsyFlyIn.position;
 		Quaternion flyInStartRotation = this.adultBubsyFlyIn.rotation;
 		this.m_regBubsyWalksToStoneTime = 0f;
 		while (this.m_regBubsyWalksToStoneTime < 1f)
 		{
 			this.m_regBubsyWalksToStoneTime += Time.deltaTime * 0.65f;
-			this.adultBubsyFlyIn.position = Vector3.Lerp(flyInStartPosi, this.adultBubsyFlyInMark.position, this.m_regBubsyWalksToStoneTime);
+			this.adultBubsyFlyIn.position = Vector3.Lerp(flyInStartPosition, this.adultBubsyFlyInMark.position, this.m_regBubsyWalksToStoneTime);
 			this.adultBubsyFlyIn.rotation = Quaternion.Lerp(flyInStartRotation, this.adultBubsyFlyInMark.rotation, this.m_regBubsyWalksToStoneTime);
 			// True only on the one step that crosses 0.8, so the break sound and the release of
 			// the stone physics happen once.
@@ -291,20 +291,20 @@ public class ToStoneCutscene : MonoBehaviour
 		Vector3 cameraStartPos = this.main.transform.position;
 		// Span of song left from here, used to map the rest of the song onto 0..1 for the closing
 		// camera move and fade.
-		float timeClipLength = this.boysAreBack.clip.length - this.songTimer;
-		float timeClipLength2 = this.songTimer;
+		float songLeft = this.boysAreBack.clip.length - this.songTimer;
+		float songStart = this.songTimer;
 		while (this.songTimer < this.boysAreBack.clip.length)
 		{
-			float value2 = Mathf.Clamp01((this.songTimer - timeClipLength2) / timeClipLength);
-			this.main.transform.position = Vector3.Lerp(cameraStartPos, this.cam05.position, value2 * 0.7f);
+			float songProgress = Mathf.Clamp01((this.songTimer - songStart) / songLeft);
+			this.main.transform.position = Vector3.Lerp(cameraStartPos, this.cam05.position, songProgress * 0.7f);
 			this.main.transform.rotation = Quaternion.Slerp(this.main.transform.rotation, Quaternion.LookRotation(this.finalBubsy.transform.position - this.main.transform.position), Time.deltaTime * 3f);
 			// Raising to the 10th power keeps fade and RPG fire near zero until late: 0.3 is
-			// reached at value2 of about 0.89.
-			if (Mathf.Pow(value2, 10f) > 0.3f)
+			// reached at songProgress of about 0.89.
+			if (Mathf.Pow(songProgress, 10f) > 0.3f)
 			{
 				this.rpg.GetComponent<RPGGun>().overrideFire = true;
 			}
-			this.fadeToBlack.material.color = new Color(0f, 0f, 0f, Mathf.Pow(value2, 10f));
+			this.fadeToBlack.material.color = new Color(0f, 0f, 0f, Mathf.Pow(songProgress, 10f));
 			yield return new WaitForSeconds(Time.deltaTime);
 		}
 		// The ending card loads only after the song timer passes the clip length, so the last shot
@@ -315,49 +315,49 @@ public class ToStoneCutscene : MonoBehaviour
 
 	private IEnumerator TextSpam()
 	{
-		string[] array = new string[]
+		string[] lines = new string[]
 		{
 			"no no no",
 			"what have you done!?",
 			"arrrrrrg"
 		};
-		float tick = 0f;
-		float tockTick = 0f;
-		float tockTockTick = 0f;
-		while (tockTockTick < 14f)
+		float lineCount = 0f;
+		float sinceLastLine = 0f;
+		float elapsed = 0f;
+		while (elapsed < 14f)
 		{
-			tockTockTick += 0.02f;
-			tockTick += 0.02f;
+			elapsed += 0.02f;
+			sinceLastLine += 0.02f;
 			// Called every 0.02 s with a growing amount, so the added shake outpaces the decay and
 			// the camera shakes harder for the whole 14 s.
-			this.Shake(tockTockTick * 0.8f, tockTockTick * 0.005f);
-			if (tockTick > 0.5f)
+			this.Shake(elapsed * 0.8f, elapsed * 0.005f);
+			if (sinceLastLine > 0.5f)
 			{
-				tick += 1f;
-				tockTick = 0f;
-				int num = UnityEngine.Random.Range(0, array.Length);
+				lineCount += 1f;
+				sinceLastLine = 0f;
+				int lineIndex = UnityEngine.Random.Range(0, lines.Length);
 				// A new empty object is made for every line of text as the bubble's anchor; none
 				// of them are destroyed here.
-				GameObject gameObject = new GameObject();
+				GameObject anchor = new GameObject();
 				// Mathf.Repeat cycles through the talk points in order, and the random sphere
 				// offset keeps bubbles from stacking on the same spot.
-				gameObject.transform.position = this.mirrorBubsyTalkPoints[(int)Mathf.Repeat(tick, this.mirrorBubsyTalkPoints.Length)].position + UnityEngine.Random.insideUnitSphere * 2f;
-				DialogBox.Show(array[num], 5.4f, gameObject.transform, 2.3f, 1f);
+				anchor.transform.position = this.mirrorBubsyTalkPoints[(int)Mathf.Repeat(lineCount, this.mirrorBubsyTalkPoints.Length)].position + UnityEngine.Random.insideUnitSphere * 2f;
+				DialogBox.Show(lines[lineIndex], 5.4f, anchor.transform, 2.3f, 1f);
 			}
 			yield return new WaitForSeconds(0.02f);
 		}
 		yield break;
 	}
 
-	private IEnumerator ScaleStone(Transform transformm, float delay)
+	private IEnumerator ScaleStone(Transform stone, float delay)
 	{
-		transformm.gameObject.SetActive(true);
-		Vector3 targetScale = transformm.localScale;
+		stone.gameObject.SetActive(true);
+		Vector3 targetScale = stone.localScale;
 		float increment = 0.01f;
 		float timer = 0f;
 		while (timer < 1f)
 		{
-			transformm.localScale = Vector3.LerpUnclamped(Vector3.one * 0.01f, targetScale, TorvaBexEasing.EaseOutBack(0f, 1f, timer));
+			stone.localScale = Vector3.LerpUnclamped(Vector3.one * 0.01f, targetScale, TorvaBexEasing.EaseOutBack(0f, 1f, timer));
 			timer += increment * 4f;
 			yield return new WaitForSeconds(increment);
 		}
@@ -368,7 +368,7 @@ public class ToStoneCutscene : MonoBehaviour
 		while (timer < 1f)
 		{
 			timer += increment * 10f;
-			transformm.localScale = Vector3.Lerp(targetScale, Vector3.zero, timer);
+			stone.localScale = Vector3.Lerp(targetScale, Vector3.zero, timer);
 			yield return new WaitForSeconds(increment);
 		}
 		yield break;
@@ -393,14 +393,14 @@ public class ToStoneCutscene : MonoBehaviour
 		{
 			this.m_cameraShakeTime = 0f;
 		}
-		float num = this.m_cameraShakeTime;
-		float d = 30f * this.m_cameraShakeAmplitude;
+		float time = this.m_cameraShakeTime;
+		float magnitude = 30f * this.m_cameraShakeAmplitude;
 		// Each axis samples Perlin noise at a different offset so the three rotation axes move
 		// independently; amplitude 1 gives up to about ±15 degrees per axis.
-		this.m_cameraShakeRotation = Quaternion.Euler(this.P(num + 2.1f, num + 0.1f) * d, this.P(num + 12.1f, num + 1.1f) * d, this.P(num + 0.1f, num + 0.9f) * d);
-		num += 1.4f;
+		this.m_cameraShakeRotation = Quaternion.Euler(this.P(time + 2.1f, time + 0.1f) * magnitude, this.P(time + 12.1f, time + 1.1f) * magnitude, this.P(time + 0.1f, time + 0.9f) * magnitude);
+		time += 1.4f;
 		// The extra 1.4 offset keeps the position shake from matching the rotation shake.
-		this.m_cameraShakePosition = new Vector3(this.P(num + 2.1f, num + 0.1f), this.P(num + 12.1f, num + 1.1f), this.P(num + 0.1f, num + 0.9f)) * this.m_cameraShakeAmplitude;
+		this.m_cameraShakePosition = new Vector3(this.P(time + 2.1f, time + 0.1f), this.P(time + 12.1f, time + 1.1f), this.P(time + 0.1f, time + 0.9f)) * this.m_cameraShakeAmplitude;
 		// Both values decay toward zero and never go below it; killShake makes them fall ten to
 		// twenty times faster so the shake is cut almost at once.
 		this.m_cameraShakeFrequency = Mathf.Clamp(this.m_cameraShakeFrequency - Time.deltaTime * (this.killShake ? 20f : 2f), 0f, this.m_cameraShakeFrequency);

@@ -13,7 +13,7 @@ public class beesCam : MonoBehaviour {
      float freeze;
      public Transform artMesh;
      public Transform eyeMesh;
-     Rigidbody[] GOS ;
+     Rigidbody[] bodies ;
      public Transform flicka ;
      bool countingdownending ;
      float endingCountDown ;
@@ -39,7 +39,7 @@ public class beesCam : MonoBehaviour {
 	 {
 	     // Collected once at start, so rigidbodies spawned later are not blasted by the ending
 	     // explosion.
-	     GOS = FindObjectsOfType(typeof(Rigidbody)) as Rigidbody[] ;
+	     bodies = FindObjectsOfType(typeof(Rigidbody)) as Rigidbody[] ;
 	 }
 	
 	 // Update is called once per frame
@@ -57,11 +57,11 @@ public class beesCam : MonoBehaviour {
              if(endingCountDown > 20.0f)
              {
                  
-                         foreach(Rigidbody RR in GOS)
+                         foreach(Rigidbody body in bodies)
                          {
                              // A rigidbody destroyed since Start is skipped.
-                             if(RR)
-                                 RR.AddExplosionForce(15.0f,artMesh.position + artMesh.right * -4.1f,10.0f,1.0f,ForceMode.VelocityChange) ;
+                             if(body)
+                                 body.AddExplosionForce(15.0f,artMesh.position + artMesh.right * -4.1f,10.0f,1.0f,ForceMode.VelocityChange) ;
                          }
                          fadeOut = true ;
                          freeze = 0.0f;

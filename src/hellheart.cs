@@ -52,8 +52,8 @@ public class HellHeart : MonoBehaviour
     void GhostSwitch()
     {
         // Counts ghost visits in PlayerPrefs so the count survives across sessions.
-        int num = PlayerPrefs.GetInt("ghostLevel", 0);
-        PlayerPrefs.SetInt("ghostLevel", num + 1);
+        int ghostLevel = PlayerPrefs.GetInt("ghostLevel", 0);
+        PlayerPrefs.SetInt("ghostLevel", ghostLevel + 1);
         Application.LoadLevel("bubsyland");
     }
 }
