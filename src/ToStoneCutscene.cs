@@ -138,7 +138,6 @@ public class ToStoneCutscene : MonoBehaviour
 		DialogBox.Show("not so fast", 2f, this.offscreenChat, 0.5f, 1.2f);
 		yield return new WaitForSeconds(2.4f);
 		this.adultBubsyFlyIn.gameObject.SetActive(true);
-		this.adultBubsyFlyIn.gameObject.SetActive(true);
 		Vector3 flyInStartPosition = this.adultBubsyFlyIn.position;
 		Quaternion flyInStartRotation = this.adultBubsyFlyIn.rotation;
 		this.m_regBubsyWalksToStoneTime = 0f;
