@@ -201,11 +201,12 @@ public class ToStoneCutscene : MonoBehaviour
 			Vector3 sumPos = Vector3.zero;
 			for (int n = 0; n < this.stonesR.Length; n++)
 			{
+				Vector3 position = this.stonesR[n].transform.position;
 				// Stones that fell far out of the scene are left out so they don't drag the
 				// look-at point down.
-				if (this.stonesR[n].transform.position.y > -20f)
+				if (position.y > -20f)
 				{
-					sumPos += this.stonesR[n].transform.position;
+					sumPos += position;
 					ct++;
 				}
 			}
